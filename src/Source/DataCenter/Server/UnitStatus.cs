@@ -6,8 +6,6 @@ using System.Data.Common;
 
 using System.Runtime.InteropServices;
 using System.Collections;
-using Dorrenix.LogLib;
-using Dorrenix.CommonLib;
 
 
 namespace DataCenterLib

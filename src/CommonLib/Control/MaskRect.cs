@@ -1,0 +1,7 @@
+namespace CommonLib.Control
+{
+    // A camera's privacy-mask area
+    public class MaskRect
+    {
+    }
+}
