@@ -243,13 +243,16 @@ namespace DataCenterLib.Tests
         [Fact]
         public void ObjectStatus_UpdateAndDelete()
         {
-            m_DataCenter.UpdateObjectStatus(new UnitStatus { m_Uuid = m_Camera.Uuid, m_nMotionTick = 5, m_nAlarmTick = 6 });
+            m_DataCenter.UpdateObjectStatus(new UnitStatus { m_Uuid = m_Camera.Uuid, m_nMotionTick = 5, m_nAlarmTick = 6, m_nDefocusTick = 4 });
             UnitStatus status = m_DataCenter.GetObjectStatus(m_Camera.Uuid);
             Assert.Equal(5u, status.m_nMotionTick);
             Assert.Equal(6u, status.m_nAlarmTick);
+            Assert.Equal(4u, status.m_nDefocusTick);
             Assert.Equal(2, m_DataCenter.lstStatus.Count);
 
             m_DataCenter.DeleteObjectStatus(m_Camera.Uuid);
+            Assert.Null(m_DataCenter.GetObjectStatus(m_Camera.Uuid));
+            m_DataCenter.UpdateObjectStatus(new UnitStatus { m_Uuid = m_Camera.Uuid, m_nMotionTick = 7 });
             Assert.Null(m_DataCenter.GetObjectStatus(m_Camera.Uuid));
             m_DataCenter.DeleteObjectStatusByParant(m_Nvr.Uuid);
             Assert.Empty(m_DataCenter.lstStatus);

@@ -101,9 +101,10 @@ namespace DataCenterLib
 			UnitStatus prevStatus;
 			lock(m_lstUnitStatus)
 			{
-				prevStatus = m_lstUnitStatus[Status.m_Uuid];
+				m_lstUnitStatus.TryGetValue(Status.m_Uuid, out prevStatus);
 				if(prevStatus != null)
 				{
+					prevStatus.m_nDefocusTick = Status.m_nDefocusTick;
 					prevStatus.m_nMotionTick = Status.m_nMotionTick;
 					prevStatus.m_nVideoLossTick = Status.m_nVideoLossTick;
 					prevStatus.m_nAlarmTick = Status.m_nAlarmTick;
