@@ -101,7 +101,7 @@ namespace DataCenterLib
 			UnitStatus prevStatus;
 			lock(m_lstUnitStatus)
 			{
-				m_lstUnitStatus.TryGetValue(Status.m_Uuid, out prevStatus);
+				prevStatus = GetStatus(Status.m_Uuid);
 				if(prevStatus != null)
 				{
 					prevStatus.m_nDefocusTick = Status.m_nDefocusTick;
