@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using CommonLib;
 using CommonLib.Channels;
 using CommonLib.Channels.Entities;
-using CommonLib.Control;
 using CommonLib.Json;
 
 namespace DataCenterLib

@@ -6,8 +6,6 @@ using CommonLib;
 using CommonLib.Channels;
 using CommonLib.Channels.Entities;
 
-using LogLib;
-
 namespace DataCenterLib
 {
     public class MGDataCenter : DataCenter

@@ -1,12 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Data;
-using System.Data.Common;
-
-using System.Runtime.InteropServices;
-using System.Collections;
-
 
 namespace DataCenterLib
 {
