@@ -67,7 +67,7 @@ namespace DataCenterLib
         public VideoProfileInfo GetActivateVideoProfileInfo()
         {
             VideoProfileInfo profile = null;
-            if ((uint)m_lstVideoProfileInfo.Count > 0)
+            if (m_lstVideoProfileInfo.Count > 0)
             {
                 foreach (VideoProfileInfo profileInfo in m_lstVideoProfileInfo.Values)
                 {
@@ -124,7 +124,7 @@ namespace DataCenterLib
             bChanged = false;
             if (lstVideoProfileInfo == null)
             {
-                LogLib.LogManager.OutputDebugString(LogLib.LogType.ERROR, null, string.Format("[ERROR] ReplaceVideoProfileInfos : input lstVideoProfileInfo is null"));
+                LogLib.LogManager.OutputDebugString(LogLib.LogType.ERROR, null, "[ERROR] ReplaceVideoProfileInfos : input lstVideoProfileInfo is null");
                 return;
             }
 

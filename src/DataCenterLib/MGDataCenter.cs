@@ -284,7 +284,7 @@ namespace DataCenterLib
                             }
 
                             bool bCodeProfileInfoChange = false;
-                            ((CameraEx)Unit).ReplaceVideoProfileInfos(((CameraEx)newUnit).GetAllVideoProfileInfos(), out bCodeProfileInfoChange);
+                            camera.ReplaceVideoProfileInfos(newCamera.GetAllVideoProfileInfos(), out bCodeProfileInfoChange);
                             if (bCodeProfileInfoChange)
                             {
                                 bStatusChanged = true;
@@ -626,7 +626,7 @@ namespace DataCenterLib
 
                 if (entity.Status != newEntity.Status)
                 {
-                    bStatusChanged = true; ;
+                    bStatusChanged = true;
                     entity.Status = newEntity.Status;
                 }
                 #region 根据类型判断 因为结构情况不同
@@ -752,8 +752,7 @@ namespace DataCenterLib
         /// <returns></returns>
         public MediaGateway GetMediaGateway()
         {
-            BaseUnit unit = null;
-            unit = this.GetChannel(GlobalValue.MediaGatewayUuid);
+            BaseUnit unit = this.GetChannel(GlobalValue.MediaGatewayUuid);
             if(unit != null)
             {
                 return (MediaGateway)unit;
@@ -767,8 +766,7 @@ namespace DataCenterLib
         /// <returns></returns>
         public ManagementServer GetManagementServer()
         {
-            BaseUnit unit = null;
-            unit = this.GetChannel(GlobalValue.ManagementServerUuid);
+            BaseUnit unit = this.GetChannel(GlobalValue.ManagementServerUuid);
             if (unit != null)
             {
                 return (ManagementServer)unit;
