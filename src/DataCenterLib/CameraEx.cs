@@ -440,21 +440,21 @@ namespace DataCenterLib
 
         public uint GetLastProfileIndex()
         {
-            uint ichk = 1;
+            uint lastIndex = 1;
             uint index = 1;
             foreach (KeyValuePair<uint, VideoProfileInfo> pair in m_lstVideoProfileInfo)
             {
                 index = pair.Key;
-                if (ichk < index)
+                if (lastIndex < index)
                 {
                     if ((pair.Value.Capability & (uint)ProfileCap.REMOVED) != (uint)ProfileCap.REMOVED)
                     {
-                        ichk = index;
+                        lastIndex = index;
                         continue;
                     }
                 }
             }
-            return ichk;
+            return lastIndex;
         }
 
         public int GetProfileCount()

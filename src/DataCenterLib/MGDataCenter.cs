@@ -118,9 +118,9 @@ namespace DataCenterLib
                     Unit.Status = newUnit.Status;
                 }
 
-                Dictionary<string, string> lstTempTemp = new Dictionary<string, string>(newUnit.m_lstTempParam);
+                Dictionary<string, string> lstTempParam = new Dictionary<string, string>(newUnit.m_lstTempParam);
                 Unit.m_lstTempParam.Clear();
-                Unit.m_lstTempParam = lstTempTemp;
+                Unit.m_lstTempParam = lstTempParam;
 
                 #region 根据类型判断 因为结构情况不同
 
@@ -283,9 +283,9 @@ namespace DataCenterLib
                                 camera.NetInfo = newCamera.NetInfo.Copy();
                             }
 
-                            bool bCodeProfileInfoChange = false;
-                            camera.ReplaceVideoProfileInfos(newCamera.GetAllVideoProfileInfos(), out bCodeProfileInfoChange);
-                            if (bCodeProfileInfoChange)
+                            bool bVideoProfileInfoChanged = false;
+                            camera.ReplaceVideoProfileInfos(newCamera.GetAllVideoProfileInfos(), out bVideoProfileInfoChanged);
+                            if (bVideoProfileInfoChanged)
                             {
                                 bStatusChanged = true;
                             }
@@ -547,13 +547,13 @@ namespace DataCenterLib
                 if (camChannelPrt.DataType == DATA_TYPE.COMPONENT && camChannelPrt.ChannelType == CHANNEL_TYPE.RECORDER)
                 {
                     Recorder recChannel = (Recorder)camChannelPrt;
-                    List<BaseUnit> subChannelList1 = new List<BaseUnit>();
-                    this.GetSubChannels(camChannelPrt.Uuid, ref subChannelList1);
-                    if (subChannelList1 != null)
+                    List<BaseUnit> recSubChannelList = new List<BaseUnit>();
+                    this.GetSubChannels(camChannelPrt.Uuid, ref recSubChannelList);
+                    if (recSubChannelList != null)
                     {
                         if (recChannel.RecorderType == RECORDER_TYPE.NVR)
                         {
-                            subChannelList = subChannelList1.FindAll(obj => obj.m_lstTempParam.ContainsKey(TEMP_PARAM_KEY.OID) &&
+                            subChannelList = recSubChannelList.FindAll(obj => obj.m_lstTempParam.ContainsKey(TEMP_PARAM_KEY.OID) &&
                                                                                    string.Compare(obj.m_lstTempParam[TEMP_PARAM_KEY.OID], 16,
                                                                                                     camChannel.m_lstTempParam[TEMP_PARAM_KEY.OID], 16,
                                                                             2) == 0);
@@ -620,9 +620,9 @@ namespace DataCenterLib
                 entity.ParentUuid = newEntity.ParentUuid;
 
                 //临时控制参数
-                Dictionary<string, string> lstTempTemp = new Dictionary<string, string>(newEntity.m_lstTempParam);
+                Dictionary<string, string> lstTempParam = new Dictionary<string, string>(newEntity.m_lstTempParam);
                 entity.m_lstTempParam.Clear();
-                entity.m_lstTempParam = lstTempTemp;
+                entity.m_lstTempParam = lstTempParam;
 
                 if (entity.Status != newEntity.Status)
                 {
@@ -647,26 +647,26 @@ namespace DataCenterLib
 
                     case ENTITY_TYPE.VIDEO_PLAYBACK:
                         BaseVideoEntity videoPlayInter = (BaseVideoEntity)entity;
-                        BaseVideoEntity goalVideoPlayInter = (BaseVideoEntity)newEntity;
-                        if (videoPlayInter.m_nVideoCodecCap != goalVideoPlayInter.m_nVideoCodecCap)
+                        BaseVideoEntity newVideoPlayInter = (BaseVideoEntity)newEntity;
+                        if (videoPlayInter.m_nVideoCodecCap != newVideoPlayInter.m_nVideoCodecCap)
                         {
                             bAttrChanged = true;
                         }
-                        if (videoPlayInter.m_nAudioCodecCap != goalVideoPlayInter.m_nAudioCodecCap)
+                        if (videoPlayInter.m_nAudioCodecCap != newVideoPlayInter.m_nAudioCodecCap)
                         {
                             bAttrChanged = true;
                         }
                         PlaybackVideoEntity entityPlayInter = (PlaybackVideoEntity)videoPlayInter;
-                        PlaybackVideoEntity goalEntityPlayInter = (PlaybackVideoEntity)goalVideoPlayInter;
-                        if (entityPlayInter.m_nPlayCap != goalEntityPlayInter.m_nPlayCap)
+                        PlaybackVideoEntity newEntityPlayInter = (PlaybackVideoEntity)newVideoPlayInter;
+                        if (entityPlayInter.m_nPlayCap != newEntityPlayInter.m_nPlayCap)
                         {
                             bAttrChanged = true;
                         }
-                        if (entityPlayInter.m_nSpeedCap != goalEntityPlayInter.m_nSpeedCap)
+                        if (entityPlayInter.m_nSpeedCap != newEntityPlayInter.m_nSpeedCap)
                         {
                             bAttrChanged = true;
                         }
-                        if (entityPlayInter.m_nSlowSpeedCap != goalEntityPlayInter.m_nSlowSpeedCap)
+                        if (entityPlayInter.m_nSlowSpeedCap != newEntityPlayInter.m_nSlowSpeedCap)
                         {
                             bAttrChanged = true;
                         }
@@ -674,24 +674,24 @@ namespace DataCenterLib
 
                     case ENTITY_TYPE.TALK:
                         TalkEntity talkInter = (TalkEntity)entity;
-                        TalkEntity goalTalkInter = (TalkEntity)newEntity;
-                        if (talkInter.m_nCodec != goalTalkInter.m_nCodec)
+                        TalkEntity newTalkInter = (TalkEntity)newEntity;
+                        if (talkInter.m_nCodec != newTalkInter.m_nCodec)
                         {
                             bAttrChanged = true;
                         }
-                        if (talkInter.m_nSampleRate != goalTalkInter.m_nSampleRate)
+                        if (talkInter.m_nSampleRate != newTalkInter.m_nSampleRate)
                         {
                             bAttrChanged = true;
                         }
-                        if (talkInter.m_nBitsPerSample != goalTalkInter.m_nBitsPerSample)
+                        if (talkInter.m_nBitsPerSample != newTalkInter.m_nBitsPerSample)
                         {
                             bAttrChanged = true;
                         }
-                        if (talkInter.m_nChannel != goalTalkInter.m_nChannel)
+                        if (talkInter.m_nChannel != newTalkInter.m_nChannel)
                         {
                             bAttrChanged = true;
                         }
-                        if (talkInter.m_nFrameSize != goalTalkInter.m_nFrameSize)
+                        if (talkInter.m_nFrameSize != newTalkInter.m_nFrameSize)
                         {
                             bAttrChanged = true;
                         }
